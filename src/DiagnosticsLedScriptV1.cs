@@ -371,26 +371,26 @@ namespace FeatureDiagnostics
                     // Calculate 16bit variable
                     combinedVal = (message.Data[0] << 8) | message.Data[1];
                     // Calculate drivers temperature 
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MaximumRecordedDriverTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.GetDegreesCelsius(combinedVal, _driverBeta, _driverResistance) });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MaximumRecordedDriverTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(combinedVal, _driverBeta, _driverResistance) });
                     break;
                 case ABS_TEMP_DRIVER_MIN_ADDR:
                     // Calculate 16bit variable
                     combinedVal = (message.Data[0] << 8) | message.Data[1];
                     // Calculate drivers temperature 
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MinimumRecordedDriverTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.GetDegreesCelsius(combinedVal, _driverBeta, _driverResistance) });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MinimumRecordedDriverTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(combinedVal, _driverBeta, _driverResistance) });
                     break;
                 //NTC sensor on module
                 case ABS_TEMP_MODULE_MAX_ADDR:
                     // Calculate 16bit variable
                     combinedVal = (message.Data[0] << 8) | message.Data[1];
                     // Calculate module temperature 
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MaximumRecordedLedModuleTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.GetModuleDegreesCelsius(combinedVal, LedModuleBeta, LedModuleR) }); 
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MaximumRecordedLedModuleTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(combinedVal, LedModuleBeta, LedModuleR) }); 
                     break;
                 case ABS_TEMP_MODULE_MIN_ADDR:
                     // Calculate 16bit variable
                     combinedVal = (message.Data[0] << 8) | message.Data[1];
                     // Calculate module temperature 
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MinimumRecordedLedModuleTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.GetModuleDegreesCelsius(combinedVal, LedModuleBeta, LedModuleR) }); 
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MinimumRecordedLedModuleTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(combinedVal, LedModuleBeta, LedModuleR) }); 
                     break;
                 case OVERVOLTAGE_COUNT_ADDR:
                     // Overvoltage count, LED voltage and LED current are stored as raw 16-bit
@@ -408,13 +408,13 @@ namespace FeatureDiagnostics
                     // Calculate 16bit variable
                     combinedVal = (message.Data[0] << 8) | message.Data[1];
                     // Calculate drivers temperature
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.DriverTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.GetDegreesCelsius(combinedVal, _driverBeta, _driverResistance) });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.DriverTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(combinedVal, _driverBeta, _driverResistance) });
                     break;
                 case MODULE_TEMPERATURE_ADDR:
                     // Calculate 16bit variable
                     combinedVal = (message.Data[0] << 8) | message.Data[1];
                     // Calculate module temperature
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.LedModuleTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.GetModuleDegreesCelsius(combinedVal, LedModuleBeta, LedModuleR) });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.LedModuleTemperature, DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius, DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(combinedVal, LedModuleBeta, LedModuleR) });
                     break;
                 case MODULE_DIMLEVEL_ADDR:
                     // Only the first byte is used, because the read for this address is a single
@@ -486,7 +486,7 @@ namespace FeatureDiagnostics
             int? moduleBeta = LedModuleBeta == 0 ? BETA_VALUE : LedModuleBeta;
             int? moduleResistance = LedModuleR == 0 ? RESISTANCE_VALUE : LedModuleR;
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetModuleDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceModuleHistogramBinRange(), moduleBeta, moduleResistance);
+            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceModuleHistogramBinRange(), moduleBeta, moduleResistance);
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CommLayer;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 namespace FeatureDiagnostics
@@ -271,7 +271,7 @@ namespace FeatureDiagnostics
             {
                 DisplayName = DiagnosticsTextResource.MaximumRecordedLedModuleTemperature,
                 DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-                        DriverValue = DiagnosticsUtility.ModuleTemperatureFromNtcCharaceristics(moduleMaximumRecordedRawValue,
+                        DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(moduleMaximumRecordedRawValue,
                                       LedModuleBeta, LedModuleR)
             });
         }
@@ -289,7 +289,7 @@ namespace FeatureDiagnostics
             {
                 DisplayName = DiagnosticsTextResource.MinimumRecordedLedModuleTemperature,
                 DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-                        DriverValue = DiagnosticsUtility.ModuleTemperatureFromNtcCharaceristics(moduleMinimumRecordedRawValue,
+                        DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(moduleMinimumRecordedRawValue,
                                       LedModuleBeta, LedModuleR)
             });
         }

@@ -135,7 +135,7 @@ namespace FeatureDiagnostics
 					{
 						DisplayName = DiagnosticsTextResource.DriverTemperature,
 						DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-						DriverValue = DiagnosticsUtility.GetTemperatureFromNtc(driverNtc, _beta, _resistance)
+						DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(driverNtc, _beta, _resistance)
 					});
 					break;
 				case MODULE_TEMPERATURE_ADDR:
@@ -146,7 +146,7 @@ namespace FeatureDiagnostics
 					{
 						DisplayName = DiagnosticsTextResource.LedModuleTemperature,
 						DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-						DriverValue = DiagnosticsUtility.GetModuleTemperatureFromNtc(moduleNtc, LedModuleBeta, LedModuleR)
+						DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(moduleNtc, LedModuleBeta, LedModuleR)
 					});
 					break;
 				case MODULE_DIMLEVEL_ADDR:
@@ -295,7 +295,7 @@ namespace FeatureDiagnostics
 						DisplayName = DiagnosticsTextResource.LedModuleTemperature,
 						DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
 
-						DriverValue = DiagnosticsUtility.GetModuleTemperatureFromNtc(moduleNtc, LedModuleBeta, LedModuleR)
+						DriverValue = DiagnosticsUtility.TemperatureFromNtcCharaceristics(moduleNtc, LedModuleBeta, LedModuleR)
 
 					});
 					break;

@@ -148,7 +148,7 @@ namespace FeatureDiagnostics
         {
             // The current bin edges scale with MaxCurrent, so a wrong or zero MaxCurrent shifts
             // every label.
-            List<HistogramBinRange> ranges = DiagnosticsUtility.GetLedCurrentBinRanges(MaxCurrent);
+            List<HistogramBinRange> ranges = DiagnosticsUtility.GetDeviceLedCurrentHistogramBinRange(MaxCurrent);
             ListDiagnosticsValue dataSet = new ListDiagnosticsValue
             {
                 DisplayName = DiagnosticsTextResource.LedModuleCurrentHistogram,
@@ -162,7 +162,7 @@ namespace FeatureDiagnostics
         {
             // LED voltage has only four bins, which is 16 bytes; unlike the other histograms, its
             // edges scale with MaxVoltage.
-            List<HistogramBinRange> ranges = DiagnosticsUtility.GetLedVoltageBinsRange(MaxVoltage);
+            List<HistogramBinRange> ranges = DiagnosticsUtility.GetDeviceLedVoltageHistogramBinRange(MaxVoltage);
             ListDiagnosticsValue dataSet = new ListDiagnosticsValue
             {
                 DisplayName = DiagnosticsTextResource.LampVoltageHistogram,
@@ -174,7 +174,7 @@ namespace FeatureDiagnostics
         
         protected void HandleHistogramMainVoltage(CommunicationMessage message)
         {
-            List<HistogramBinRange> ranges = DiagnosticsUtility.GetMainVoltageBinRanges();
+            List<HistogramBinRange> ranges = DiagnosticsUtility.GetDeviceMainsHistogramBinRange();
             ListDiagnosticsValue dataSet = new ListDiagnosticsValue
             {
                 DisplayName = DiagnosticsTextResource.MainsVoltageHistogram,

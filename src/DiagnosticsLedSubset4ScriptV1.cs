@@ -46,9 +46,8 @@ namespace FeatureDiagnostics
 
         protected void HandleHistoryFaultCodes(CommunicationMessage message)
         {
-            // Entries are numbered in steps of the entry size, starting at that size rather than
-            // at 1, so a size of 2 gives 2, 4, 6 and so on.
-            int faultNumber = N_HISTORY_FAULT_CODES_PARAMETERS_SIZE;
+            // Entries are numbered 1, 2, 3 and so on.
+            int faultNumber = 1;
             // Each entry takes N_HISTORY_FAULT_CODES_PARAMETERS_SIZE bytes, and only the first
             // byte is shown. If the data ends partway through an entry, that entry's first byte is
             // still read.
@@ -62,7 +61,7 @@ namespace FeatureDiagnostics
                     DriverValue = fault
                 };
                 SingleDiagnosticsValues.Add(faultCode);
-                faultNumber += N_HISTORY_FAULT_CODES_PARAMETERS_SIZE;
+                faultNumber++;
             }
         }
 

@@ -60,12 +60,12 @@ namespace FeatureDiagnostics
             uint zoomMotorMoveCount = (uint)message.Data[20] << (Utility.Constants.ByteShift * 3) | (uint)message.Data[21] << (Utility.Constants.ByteShift * 2) | (uint)message.Data[22] << Utility.Constants.ByteShift | message.Data[23];
             uint zoomMotorOnTimeHours = (uint)message.Data[24] << (Utility.Constants.ByteShift * 3) | (uint)message.Data[25] << (Utility.Constants.ByteShift * 2) | (uint)message.Data[26] << Utility.Constants.ByteShift | message.Data[27];
 
-            // The counter is named in hours, but it is shown with the seconds unit.
+            // The on-time counters are hours.
             TimeDiagnosticsValues.Add(
                 new TimeDiagnosticsValue
                 {
                     DisplayName = DiagnosticsTextResource.LampOnTime,
-                    DisplayUnit = DiagnosticsTextResource.Unit.Seconds,
+                    DisplayUnit = DiagnosticsTextResource.Unit.Hours,
                     DriverValue = lampOnTimeHours
                 }
                 );
@@ -84,7 +84,7 @@ namespace FeatureDiagnostics
                 new TimeDiagnosticsValue
                 {
                     DisplayName = DiagnosticsTextResource.TiltMotorOnTime,
-                    DisplayUnit = DiagnosticsTextResource.Unit.Seconds,
+                    DisplayUnit = DiagnosticsTextResource.Unit.Hours,
                     DriverValue = tiltMotorOnTimeHours
                 }
                 );
@@ -101,7 +101,7 @@ namespace FeatureDiagnostics
                 new TimeDiagnosticsValue
                 {
                     DisplayName = DiagnosticsTextResource.PanMotorOnTime,
-                    DisplayUnit = DiagnosticsTextResource.Unit.Seconds,
+                    DisplayUnit = DiagnosticsTextResource.Unit.Hours,
                     DriverValue = panMotorOnTimeHours
                 }
                 );
@@ -118,7 +118,7 @@ namespace FeatureDiagnostics
                 new TimeDiagnosticsValue
                 {
                     DisplayName = DiagnosticsTextResource.ZoomMotorOnTime,
-                    DisplayUnit = DiagnosticsTextResource.Unit.Seconds,
+                    DisplayUnit = DiagnosticsTextResource.Unit.Hours,
                     DriverValue = zoomMotorOnTimeHours
                 }
                 );

@@ -1,4 +1,3 @@
-using FileHandler;
 using NetworkLayout;
 using System.Collections.Generic;
 
@@ -15,6 +14,18 @@ namespace FeatureDiagnostics
 
         private const byte NTC_CHARACTERISTICS_ADDR = 13;
         private const byte CURRENT_AND_VOLTAGE_ADDR = 6;
+
+        /// <summary>
+        /// Hands both on to the feature script and creates the four empty value lists.
+        /// </summary>
+        protected DiagnosticsScript(CommLayer.ICommunicationManager commManager, Utility.Types.CancellationToken cancellationToken)
+            : base(commManager, cancellationToken)
+        {
+            SingleDiagnosticsValues = new List<SingleDiagnosticsValue>();
+            TimeDiagnosticsValues = new List<TimeDiagnosticsValue>();
+            BitDiagnosticsValues = new List<BitDiagnosticsValue>();
+            ListDiagnosticsValues = new List<ListDiagnosticsValue>();
+        }
 
         protected abstract void ReadSpecificDiagnostics(NetworkNode node);
 
@@ -46,12 +57,14 @@ namespace FeatureDiagnostics
 
         internal void UpdateDiagnostics(NetworkNode node)
         {
-            // The NTC values are reset before each read. MaxCurrent and MaxVoltage are not, so
-            // they keep the last read values.
+            // The NTC values and the maxima are reset before each read, so no value of an earlier
+            // read is used.
             DriverBeta = 0;
             DriverR = 0;
             LedModuleBeta = 0;
             LedModuleR = 0;
+            MaxCurrent = 0;
+            MaxVoltage = 0;
 
             // The lists are cleared before reading so a repeated update does not duplicate
             // entries.
