@@ -69,10 +69,12 @@ namespace FeatureDiagnostics
         /// </summary>
         public static List<HistogramBinRange> GetDeviceDefaultHistogramBinRange(List<HistogramBinRange> ranges, int? beta, int? resistance)
         {
+            int? ToDegreesCelsius(int? edge) => edge == null ? null : TemperatureFromNtcCharaceristics(edge.Value, beta, resistance);
+
             return ranges.Select(range => new HistogramBinRange
             {
-                LowerBoundFromHigherCurentInclusive = range.LowerBoundFromHigherCurentInclusive == null ? null : TemperatureFromNtcCharaceristics(range.LowerBoundFromHigherCurentInclusive.Value, beta, resistance),
-                UpperBoundUppperFromLowerCurrentExclusive = range.UpperBoundUppperFromLowerCurrentExclusive == null ? null : TemperatureFromNtcCharaceristics(range.UpperBoundUppperFromLowerCurrentExclusive.Value, beta, resistance)
+                LowerBoundFromHigherCurentInclusive = ToDegreesCelsius(range.LowerBoundFromHigherCurentInclusive),
+                UpperBoundUppperFromLowerCurrentExclusive = ToDegreesCelsius(range.UpperBoundUppperFromLowerCurrentExclusive)
             }).ToList();
         }
 

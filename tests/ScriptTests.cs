@@ -240,24 +240,30 @@ namespace FeatureDiagnostics.Tests
             Assert.All(values.OfType<TimeDiagnosticsValue>(), value => Assert.Equal(DiagnosticsTextResource.Unit.Hours, value.DisplayUnit));
         }
 
-        /// <summary>The memory bank device, with its replies altered by the test.</summary>
+        /// <summary>The test's memory bank device, with its replies altered by the test.</summary>
         private class AlteredReplies : ICommunicationManager
         {
-            public MemoryBankDevice Memory { get; } = new MemoryBankDevice();
+            private readonly MemoryBankDevice _memory;
+
+            public AlteredReplies(MemoryBankDevice memory)
+            {
+                _memory = memory;
+            }
+
             public Func<ushort, CommunicationMessage, CommunicationMessage> Alter { get; set; } = (bank, message) => message;
 
             public CommunicationMessage ReadMemoryBank(ushort memoryBank, byte address, int length, NetworkNode node)
             {
-                return Alter(memoryBank, Memory.ReadMemoryBank(memoryBank, address, length, node));
+                return Alter(memoryBank, _memory.ReadMemoryBank(memoryBank, address, length, node));
             }
         }
 
         [Fact]
         public void NtcReplyFromAnotherAddressIsIgnored()
         {
-            var device = new AlteredReplies();
-            device.Memory.Write(MTP_MB, 13, Convert.FromHexString("0F6E2710"));
-            device.Memory.Write(9984, 4, Convert.FromHexString("0030 02BC 0200 0271 64 0003".Replace(" ", "")));
+            Write(MTP_MB, 13, "0F6E 2710");
+            Write(9984, 4, "0030 02BC 0200 0271 64 0003");
+            var device = new AlteredReplies(_device);
             device.Alter = (bank, message) =>
             {
                 if (bank == MTP_MB)
@@ -273,9 +279,9 @@ namespace FeatureDiagnostics.Tests
         [Fact]
         public void RepeatedUpdateStartsAfresh()
         {
-            var device = new AlteredReplies();
-            device.Memory.Write(LED_PRODUCT_PROPERTIES_MB, 6, Convert.FromHexString("02BC0030"));
-            device.Memory.Write(0x2800, 4, new byte[112]);
+            Write(LED_PRODUCT_PROPERTIES_MB, 6, "02BC 0030");
+            _device.Write(0x2800, 4, new byte[112]);
+            var device = new AlteredReplies(_device);
             var script = new DiagnosticsLedSubset3ScriptV1(device);
             var node = new DeviceNode { DeviceType = DeviceType.LedDriver };
 
