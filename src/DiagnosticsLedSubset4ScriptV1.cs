@@ -11,7 +11,7 @@ namespace FeatureDiagnostics
     {
         private const ushort DIAGNOSTICS_MB = 0x2900;
         
-        private const byte HISTOGRAM_FAULT_CODES_ADDR = 0x04;
+        private const byte HISTORY_FAULT_CODES_ADDR = 0x04;
         
         #region Constructors
 
@@ -41,7 +41,7 @@ namespace FeatureDiagnostics
         {
             // N_REMEMBER_FAULT_CODES_ADDR is passed as the read length, so the number of fault
             // entries is that value divided by the entry size.
-            ReadMemoryBank(DIAGNOSTICS_MB, HISTOGRAM_FAULT_CODES_ADDR, N_REMEMBER_FAULT_CODES_ADDR, HandleHistoryFaultCodes, node);
+            ReadMemoryBank(DIAGNOSTICS_MB, HISTORY_FAULT_CODES_ADDR, N_REMEMBER_FAULT_CODES_ADDR, HandleHistoryFaultCodes, node);
         }
 
         protected void HandleHistoryFaultCodes(CommunicationMessage message)
