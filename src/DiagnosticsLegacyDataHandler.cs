@@ -73,7 +73,7 @@ namespace FeatureDiagnostics
                 return val / alt;
 
             // An unknown operator returns the raw value unchanged.
-            return new Nullable<int>(val);
+            return val;
         }
 
         private static int? CalculateValueFromFunction(string func, int val)
@@ -84,16 +84,16 @@ namespace FeatureDiagnostics
             if (s.Length < 1)
                 return val;
 
-            var pmt = s[0];
-            var value = string.Empty;
+            var functionName = s[0];
+            var arguments = string.Empty;
             if (s.Length > 1)
             {
-                value = s[1];
+                arguments = s[1];
             }
 
-            var splitedfunction = value.Split(new[] { '?' });
+            var splitArguments = arguments.Split(new[] { '?' });
 
-            if (pmt != "LIN")
+            if (functionName != "LIN")
                 return val;
 
             // A raw reading of 0 or 65535 yields null, so the lookup never turns it into a
@@ -103,15 +103,15 @@ namespace FeatureDiagnostics
 
             // Without exactly two '?'-separated parts the raw value is returned unchanged;
             // int.Parse throws if either part is not an integer.
-            if (splitedfunction.Length != 2)
+            if (splitArguments.Length != 2)
                 return val;
 
-            var a = int.Parse(splitedfunction[0]);
-            var div = int.Parse(splitedfunction[1]);
+            var a = int.Parse(splitArguments[0]);
+            var div = int.Parse(splitArguments[1]);
             // The raw value is scaled by 16 before the lookup, e.g. a raw 100 becomes a resistance
             // of 1600.
             var resistance = val * 16;
-            return Calculation.ResistanceToTemperature((double)resistance, div, a, 0);
+            return Calculation.ResistanceToTemperature(resistance, div, a, 0);
         }
 
 		public override void HandleFeatureDataReceived(string featureName)
