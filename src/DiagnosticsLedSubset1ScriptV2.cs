@@ -116,7 +116,7 @@ namespace FeatureDiagnostics
                     {
                         DisplayName = DiagnosticsTextResource.MaximumRecordedDriverTemperature,
                         DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-                        DriverValue = (int)driverMaximumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION
+                        DriverValue = driverMaximumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION
                     });
                     break;
 
@@ -128,7 +128,7 @@ namespace FeatureDiagnostics
                     {
                         DisplayName = DiagnosticsTextResource.MinimumRecordedDriverTemperature,
                         DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-                        DriverValue = (int)driverMinimumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION
+                        DriverValue = driverMinimumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION
                     });
                     break;
 

@@ -46,7 +46,7 @@ namespace FeatureDiagnostics
                     var driverMaximumRecordedRawValue = message.Data[0];
                     // 0xFF is treated as "no value recorded" and shown as null rather than 255 −
                     // 55 = 200 °C.
-                    var driverMaximumRecordedCalculated = driverMaximumRecordedRawValue != 0xFF ? (int?)((int)driverMaximumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION) : null;
+                    var driverMaximumRecordedCalculated = driverMaximumRecordedRawValue != 0xFF ? (int?)(driverMaximumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION) : null;
 
                     SingleDiagnosticsValues.Add(new SingleDiagnosticsValue()
                     {
@@ -59,7 +59,7 @@ namespace FeatureDiagnostics
                 case ABS_TEMP_DRIVER_MIN_ADDR:
                     // Driver minimum recorded temperature
                     var driverMinimumRecordedRawValue = message.Data[0];
-                    var driverMinimumRecordedCalculated = driverMinimumRecordedRawValue != 0xFF ? (int?)((int)driverMinimumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION) : null;
+                    var driverMinimumRecordedCalculated = driverMinimumRecordedRawValue != 0xFF ? (int?)(driverMinimumRecordedRawValue - DRIVER_TEMPERATURE_CALCULATION) : null;
 
                     SingleDiagnosticsValues.Add(new SingleDiagnosticsValue()
                     {

@@ -278,12 +278,11 @@ namespace FeatureDiagnostics
 				// Only addresses 8, 9 and 11 are handled here. Everything else, such as 4 and 6,
 				// falls through to the base switch.
 				case DRIVER_TEMPERATURE_ADDR:
-					var driverNTc = (int)message.Data[0];
 					SingleDiagnosticsValues.Add(new SingleDiagnosticsValue()
 					{
 						DisplayName = DiagnosticsTextResource.DriverTemperature,
 						DisplayUnit = DiagnosticsTextResource.Unit.DegreesCelsius,
-						DriverValue = driverNTc -= DRIVER_TEMPERATURE_CALCULATION
+						DriverValue = message.Data[0] - DRIVER_TEMPERATURE_CALCULATION
 					});
 					break;
 				case MODULE_TEMPERATURE_ADDR:
