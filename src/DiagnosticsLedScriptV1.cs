@@ -396,13 +396,13 @@ namespace FeatureDiagnostics
                     // Overvoltage count, LED voltage and LED current are stored as raw 16-bit
                     // readings with no scaling. For example, 0x00 0x64 is stored as 100 in the
                     // shown unit.
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MainsOvervoltageCount, DriverValue = ((UInt32)(message.Data[0]) << 8) | message.Data[1] });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.MainsOvervoltageCount, DriverValue = (message.Data[0] << 8) | message.Data[1] });
                     break;
                 case LED_VOLTAGE_ADDR:
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.LedModuleVoltage, DisplayUnit = DiagnosticsTextResource.Unit.Volts, DriverValue = ((UInt32)(message.Data[0]) << 8) | message.Data[1] });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.LedModuleVoltage, DisplayUnit = DiagnosticsTextResource.Unit.Volts, DriverValue = (message.Data[0] << 8) | message.Data[1] });
                     break;
                 case LED_CURRENT_ADDR:
-                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.LedModuleCurrent, DisplayUnit = DiagnosticsTextResource.Unit.MilliAmps, DriverValue = ((UInt32)(message.Data[0]) << 8) | message.Data[1] });
+                    SingleDiagnosticsValues.Add(new SingleDiagnosticsValue() { DisplayName = DiagnosticsTextResource.LedModuleCurrent, DisplayUnit = DiagnosticsTextResource.Unit.MilliAmps, DriverValue = (message.Data[0] << 8) | message.Data[1] });
                     break;
                 case DRIVER_TEMPERATURE_ADDR:
                     // Calculate 16bit variable
@@ -464,7 +464,7 @@ namespace FeatureDiagnostics
         {
             // - Driver/Module Histogram Driver temperature Start-up
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceHistogramBinRange(), _driverBeta, _driverResistance);
+            List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceHistogramBinRange(), _driverBeta, _driverResistance);
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {
@@ -486,7 +486,7 @@ namespace FeatureDiagnostics
             int? moduleBeta = LedModuleBeta == 0 ? BETA_VALUE : LedModuleBeta;
             int? moduleResistance = LedModuleR == 0 ? RESISTANCE_VALUE : LedModuleR;
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceModuleHistogramBinRange(), moduleBeta, moduleResistance);
+            List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceModuleHistogramBinRange(), moduleBeta, moduleResistance);
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {
@@ -505,7 +505,7 @@ namespace FeatureDiagnostics
         {
             // - Driver/Module Histogram Driver temperature Steady state
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceDriverHistogramBinRange(), _driverBeta, _driverResistance);
+            List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceDefaultHistogramBinRange(DiagnosticsUtility.GetDeviceDriverHistogramBinRange(), _driverBeta, _driverResistance);
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {
@@ -524,7 +524,7 @@ namespace FeatureDiagnostics
         {
             // - Driver/Module Histogram Led Current
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceLedCurrentHistogramBinRange(MaxCurrent);
+            List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceLedCurrentHistogramBinRange(MaxCurrent);
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {
@@ -543,7 +543,7 @@ namespace FeatureDiagnostics
         {
             // - Driver/Module Histogram Led Voltage
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceLedVoltageHistogramBinRange(MaxVoltage);
+            List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceLedVoltageHistogramBinRange(MaxVoltage);
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {
@@ -562,7 +562,7 @@ namespace FeatureDiagnostics
         {
             // - Driver/Module	Histogram Mains voltage
             // Create the default list of HistogramBinRange
-            System.Collections.Generic.List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceMainsHistogramBinRange();
+            List<HistogramBinRange> viewDefaultTable = DiagnosticsUtility.GetDeviceMainsHistogramBinRange();
 
             ListDiagnosticsValue value = new ListDiagnosticsValue()
             {
